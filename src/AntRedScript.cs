@@ -83,9 +83,7 @@ public class AntRedScript : MonoBehaviour
                                   GameObject.FindGameObjectWithTag("powerBrunch") ??
                                   GameObject.FindGameObjectWithTag("speedBrunch");
 
-                // Compares against AntPower rather than AntRedPower, so this bail-out depends on
-                // the player ant's capacity.
-                if (AllBrunchInWork.Contains(bonusBrunch) && ControllerScript.AntPower <= _currentBrunches)
+                if (AllBrunchInWork.Contains(bonusBrunch) && ControllerScript.AntRedPower <= _currentBrunches)
                 {
                     GoToAntHill();
                     return;
