@@ -84,7 +84,8 @@ public class GameTests
         var ant = Clones("Ant")[0];
         var target = ClearPoint(ant.transform.position);
         Host.Click(target.x, target.z);
-        Assert.True(Until(() => Vector3.Distance(ant.transform.position, target) < 1, 2));
+        Host.Wait(1);
+        Assert.True(Vector3.Distance(ant.transform.position, target) < 1);
 
         var standing = ant.transform.position;
         Host.Click(500, 0);
@@ -175,7 +176,8 @@ public class GameTests
         var home = ants[0].transform.position;
         var target = ClearPoint(home);
         Host.Click(target.x, target.z);
-        Assert.True(Until(() => Vector3.Distance(ants[1].transform.position, target) < 1, 2));
+        Host.Wait(1);
+        Assert.True(Vector3.Distance(ants[1].transform.position, target) < 1);
         Assert.Equal(home, ants[0].transform.position);
     }
 
