@@ -115,7 +115,7 @@ namespace UnityEngine
         Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
         internal Vector3 localPosition;
-        public Vector3 eulerAngles;
+        internal Vector3 eulerAngles;
 
         public Vector3 position
         {
@@ -217,7 +217,7 @@ namespace UnityEngine
     /// </summary>
     public class Animation : Behaviour
     {
-        public string clipName;
+        internal string clipName;
         public void CrossFade(string animation, float fadeLength) => clipName = animation;
     }
 
