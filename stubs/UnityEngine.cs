@@ -508,8 +508,6 @@ namespace UnityEngine
 
         static bool Ready(Routine routine)
         {
-            if (!routines.Contains(routine))
-                return false;
             if (routine.owner.destroyed || routine.owner.gameObject.destroyed || !routine.owner.gameObject.activeInHierarchy)
             {
                 routines.Remove(routine);
