@@ -55,15 +55,21 @@ public class AntRedScript : MonoBehaviour
                 var brunches = SelectBrunches();
                 currentBrunch = brunches.FirstOrDefault();
                 // With one element, First and Last are the same stick, so the ant visits it twice
-                // in a row. An empty result makes FirstOrDefault null and the position lookup
-                // below throws.
-                _nextBrunch = brunches.Last();
+                // in a row.
+                _nextBrunch = brunches.LastOrDefault();
             }
             else
             {
                 currentBrunch = _nextBrunch;
                 _nextBrunch = null;
             }
+        }
+
+        // With no free stick left the ant heads home, and looks again when it gets there.
+        if (currentBrunch == null)
+        {
+            GoToAntHill();
+            return;
         }
 
         var position = currentBrunch.transform.position;
@@ -138,7 +144,7 @@ public class AntRedScript : MonoBehaviour
    
     /// <summary>
     /// Returns up to two sticks to collect in one trip and marks them busy. A free bonus stick is
-    /// always paired with the free plain stick nearest the anthill.
+    /// paired with the free plain stick nearest the anthill, when one is left.
     /// </summary>
     public GameObject[] SelectBrunches()
     {
@@ -160,7 +166,13 @@ public class AntRedScript : MonoBehaviour
             {
                 var distances = brunches.Select(b => Vector3.Distance(AnthillPos, b.transform.position)).ToList();
 
-                // Min throws when no free plain stick is left.
+                // With no free plain stick left, the bonus stick goes alone.
+                if (brunches.Length == 0)
+                {
+                    MakeBrunchBusy(bonusBrunch);
+                    return new[] { bonusBrunch };
+                }
+
                 var closestBrunch = brunches[distances.IndexOf(distances.Min())];
 
                 if (AllBrunchInWork.Contains(bonusBrunch) || AllBrunchInWork.Contains(closestBrunch))
@@ -173,10 +185,13 @@ public class AntRedScript : MonoBehaviour
             }
             else
             {
-                // With fewer than three free sticks no route comparison is made, and these sticks
-                // are returned without being marked busy.
+                // With fewer than three free sticks no route comparison is made.
                 if (brunches.Count() < 3)
+                {
+                    foreach (var brunch in brunches)
+                        MakeBrunchBusy(brunch);
                     return brunches;
+                }
 
                 // The three free sticks nearest the anthill, sorted by distance from it.
                 var dict =
@@ -226,7 +241,7 @@ public class AntRedScript : MonoBehaviour
 
     /// <summary>
     /// Single-stick version: a free bonus stick comes first, otherwise the free plain stick nearest
-    /// the anthill. Throws when no free plain stick remains.
+    /// the anthill. Null when no free stick remains.
     /// </summary>
     public GameObject SelectBrunch()
     {
@@ -247,6 +262,9 @@ public class AntRedScript : MonoBehaviour
 
             var brunches = GameObject.FindGameObjectsWithTag("brunch").Where(b => !AllBrunchInWork.Contains(b)).ToArray();
             var distances = brunches.Select(b => Vector3.Distance(AnthillPos, b.transform.position)).ToList();
+
+            if (brunches.Length == 0)
+                return null;
 
             var brunch = brunches[distances.IndexOf(distances.Min())];
 
@@ -285,6 +303,7 @@ public class AntRedScript : MonoBehaviour
                         }
 
                         _brunchInWork = new List<GameObject>();
+                        _nextBrunch = null;
                         SelectDirection();
                         return;
                     }

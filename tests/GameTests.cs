@@ -278,6 +278,19 @@ public class GameTests
         // A free bonus stick goes with the free plain stick nearest home.
         controller.CreateBrunch(1, 2);
         Assert.Equal(new[] { GameObject.FindGameObjectWithTag("powerBrunch"), b }, red.SelectBrunches());
+
+        // With every plain stick claimed a free bonus stick is still taken, and with nothing free
+        // the ant heads home whatever its force.
+        AntRedScript.AllBrunchInWork.AddRange(Tagged("brunch"));
+        controller.CreateBrunch(1, 3);
+        Assert.Equal(new[] { GameObject.FindGameObjectWithTag("antBrunch") }, red.SelectBrunches());
+        foreach (var power in new[] { 1, 2 })
+        {
+            ControllerScript.AntRedPower = power;
+            red.transform.position = red.AnthillPos + new Vector3(0, 0, -30);
+            red.GoToBrunch();
+            Assert.True(Until(() => Vector3.Distance(red.transform.position, red.AnthillPos) < 1, 3));
+        }
     }
 
     [Fact]
