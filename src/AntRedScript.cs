@@ -113,12 +113,11 @@ public class AntRedScript : MonoBehaviour
     }
 
     /// <summary>
-    /// The y argument becomes the z of the target; paths are planned on the ground plane at height
-    /// 0.
+    /// Paths are planned on the ground plane at height 0.
     /// </summary>
-    private void StartNewPath(float x, float y)
+    private void StartNewPath(float x, float z)
     {
-        _targetPosition = new Vector3(x, 0, y);
+        _targetPosition = new Vector3(x, 0, z);
         _seeker = GetComponent<Seeker>();
 
         _path = null;
