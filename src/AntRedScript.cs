@@ -421,11 +421,11 @@ public class AntRedScript : MonoBehaviour
         GameObject go = null;
         if (scoreOne)
         {
-            go = (GameObject)UnityEngine.Object.Instantiate(PlusOne);
+            go = UnityEngine.Object.Instantiate(PlusOne);
         }
         else
         {
-            go = (GameObject)UnityEngine.Object.Instantiate(PlusTen);
+            go = UnityEngine.Object.Instantiate(PlusTen);
         }
 
         // Reseeds Unity's global random generator, which affects every other user of

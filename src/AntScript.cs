@@ -177,11 +177,11 @@ public class AntScript : MonoBehaviour
         GameObject go = null;
         if (scoreOne)
         {
-            go = (GameObject)UnityEngine.Object.Instantiate(PlusOne);
+            go = UnityEngine.Object.Instantiate(PlusOne);
         }
         else
         {
-            go = (GameObject)UnityEngine.Object.Instantiate(PlusTen);
+            go = UnityEngine.Object.Instantiate(PlusTen);
         }
         UnityEngine.Random.seed = System.DateTime.Now.Millisecond;
         go.transform.position = new Vector3(AnthillPos.x + UnityEngine.Random.Range(-20f, 20f), 250, AnthillPos.z + UnityEngine.Random.Range(-20f, 20f));
