@@ -433,18 +433,18 @@ public class AntRedScript : MonoBehaviour
         UnityEngine.Random.seed = System.DateTime.Now.Millisecond;
         go.transform.position = new Vector3(AnthillPos.x + UnityEngine.Random.Range(-20f, 20f), 250, AnthillPos.z + UnityEngine.Random.Range(-20f, 20f));
 
-        int z = 0;
+        int step = 0;
 
         // 25 steps, each two fixed updates, drifting +2 x and +4 z per step: 50 fixed updates and
         // a total shift of 50 by 100.
-        while (z < 25)
+        while (step < 25)
         {
             yield return new WaitForFixedUpdate();
             yield return new WaitForFixedUpdate();
 
             go.transform.position = new Vector3(go.transform.position.x + 2f, go.transform.position.y, go.transform.position.z + 4f);
 
-            z++;
+            step++;
         }
 
         Destroy(go);

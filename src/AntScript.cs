@@ -186,9 +186,9 @@ public class AntScript : MonoBehaviour
         UnityEngine.Random.seed = System.DateTime.Now.Millisecond;
         go.transform.position = new Vector3(AnthillPos.x + UnityEngine.Random.Range(-20f, 20f), 250, AnthillPos.z + UnityEngine.Random.Range(-20f, 20f));
         
-        int z = 0;
+        int step = 0;
 
-        while (z < 25)
+        while (step < 25)
         {
             yield return new WaitForFixedUpdate();
             yield return new WaitForFixedUpdate();
@@ -196,7 +196,7 @@ public class AntScript : MonoBehaviour
             // Drifts toward -x, mirroring the red ant's +x so the two scores' markers move apart.
             go.transform.position = new Vector3(go.transform.position.x - 2f, go.transform.position.y, go.transform.position.z + 4f);
             
-            z++;
+            step++;
         }
 
         Destroy(go);
