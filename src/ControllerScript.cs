@@ -306,28 +306,28 @@ public class ControllerScript : MonoBehaviour
                 if (hit.collider.name == "Terrain")
                     break;
             }
-            GameObject _object = UnityEngine.Object.Instantiate(brunchPref) as GameObject;
-            _object.transform.position = new Vector3(position.x, .1f, position.z);
-            _object.transform.Rotate(new Vector3(UnityEngine.Random.Range(0, 360), 0, 0));
+            GameObject brunch = UnityEngine.Object.Instantiate(brunchPref) as GameObject;
+            brunch.transform.position = new Vector3(position.x, .1f, position.z);
+            brunch.transform.Rotate(new Vector3(UnityEngine.Random.Range(0, 360), 0, 0));
             if(color != 0)
             {
                 BonusBrunchCount++;
                 switch (color)
                 {
                     case 1:
-                        _object.transform.GetComponent<Renderer>().material.color = new Color(1, 1, 0);
-                        _object.tag = "speedBrunch";
+                        brunch.transform.GetComponent<Renderer>().material.color = new Color(1, 1, 0);
+                        brunch.tag = "speedBrunch";
                         break;
                     case 2:
-                        _object.transform.GetComponent<Renderer>().material.color = new Color(0.84f, 0.45f, 1);
-                        _object.tag = "powerBrunch";
+                        brunch.transform.GetComponent<Renderer>().material.color = new Color(0.84f, 0.45f, 1);
+                        brunch.tag = "powerBrunch";
                         break;
                     case 3:
-                        _object.transform.GetComponent<Renderer>().material.color = new Color(0, 1, 1);
-                        _object.tag = "antBrunch";
+                        brunch.transform.GetComponent<Renderer>().material.color = new Color(0, 1, 1);
+                        brunch.tag = "antBrunch";
                         break;
                 }
-                _object.GetComponent<BrunchScript>().StartHalo(); 
+                brunch.GetComponent<BrunchScript>().StartHalo(); 
                 BonusBrucnhAudioSource.Play();
             }                   
         }       
