@@ -202,27 +202,27 @@ public class ControllerScript : MonoBehaviour
 
             if (bonus1)
             {
-                EnableRedBonusPicture("yellowBrunch");
+                EnableBonusPicture("yellowBrunch");
             }
             if (bonus2)
             {
-                EnableRedBonusPicture("magnetaBrunch");
+                EnableBonusPicture("magnetaBrunch");
             }
             if (bonus3)
             {
-                EnableRedBonusPicture("cyanBrunch");
+                EnableBonusPicture("cyanBrunch");
             }
             if (bonusR1)
             {
-                EnableRedBonusPicture("yellowBrunchR");
+                EnableBonusPicture("yellowBrunchR");
             }
             if (bonusR2)
             {
-                EnableRedBonusPicture("magnetaBrunchR");
+                EnableBonusPicture("magnetaBrunchR");
             }
             if (bonusR3)
             {
-                EnableRedBonusPicture("cyanBrunchR");
+                EnableBonusPicture("cyanBrunchR");
             }
         }
 
@@ -639,7 +639,7 @@ public class ControllerScript : MonoBehaviour
     
     public static void IncreaseRedAntsCount ()
     {
-        EnableRedBonusPicture("cyanBrunchR");
+        EnableBonusPicture("cyanBrunchR");
 
         // The red colony has at most two ants. The first one comes from Start.
         if (AntsRedCount < 2)
@@ -656,7 +656,7 @@ public class ControllerScript : MonoBehaviour
 
     public static void IncreaseRedAntPower ()
     {
-        EnableRedBonusPicture("magnetaBrunchR");
+        EnableBonusPicture("magnetaBrunchR");
 
         // Red power tops out at 2, and red speed at 0.4 (0.2 + 0.2).
         if (AntRedPower < 2)
@@ -670,7 +670,7 @@ public class ControllerScript : MonoBehaviour
 
     public static void IncreaseRedAntSpeed ()
     {
-        EnableRedBonusPicture("yellowBrunchR");
+        EnableBonusPicture("yellowBrunchR");
 
         if(AntRedSpeed < .4f)
             AntRedSpeed += .2f;
@@ -684,7 +684,7 @@ public class ControllerScript : MonoBehaviour
     /// <summary>
     /// Expects a UI Image named name and a Text named name + "Text".
     /// </summary>
-    private static void EnableRedBonusPicture (string name)
+    private static void EnableBonusPicture (string name)
     {
         GameObject.Find(name).GetComponent<Image>().enabled = true;
         GameObject.Find(name + "Text").GetComponent<Text>().enabled = true;
