@@ -193,14 +193,14 @@ public class AntRedScript : MonoBehaviour
                 }
 
                 // The three free sticks nearest the anthill, sorted by distance from it.
-                var dict =
+                var byDistance =
                     brunches.ToDictionary(b => b, b => Vector3.Distance(AnthillPos, b.transform.position))
                         .OrderBy(d => d.Value)
                         .ToList();
 
-                var brunch1 = dict[0];
-                var brunch2 = dict[1];
-                var brunch3 = dict[2];
+                var brunch1 = byDistance[0];
+                var brunch2 = byDistance[1];
+                var brunch3 = byDistance[2];
 
                 var dist1to2 = Vector3.Distance(brunch1.Key.transform.position, brunch2.Key.transform.position);
                 var dist2to3 = Vector3.Distance(brunch2.Key.transform.position, brunch3.Key.transform.position);
